@@ -130,6 +130,8 @@ public class Object
         return copy;
     }
 
+    public static T[] FindObjectsOfType<T>() => Host.objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>().ToArray();
+
     public static void Destroy(GameObject obj)
     {
         foreach (var c in obj.components) Host.Disable(c);
