@@ -1,19 +1,14 @@
-// Stand-in of Netcode for GameObjects (Unity.Netcode, Unity.Netcode.Components): one process playing host.
-// RPCs run in place when called; the host's part sets NetworkManager.Singleton's role and local client id.
+// Stand-in of Netcode for GameObjects: one process plays host, and RPCs run in place when called.
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Unity.Netcode
 {
-    [AttributeUsage(AttributeTargets.Method)] public class ServerRpcAttribute : Attribute { public bool RequireOwnership = true; }
-    [AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { }
+    public class ServerRpcAttribute : Attribute { public bool RequireOwnership = true; }
+    public class ClientRpcAttribute : Attribute { }
 
-    public struct ServerRpcReceiveParams
-    {
-        // The client that made the call: in one process, the local client.
-        public ulong SenderClientId => NetworkManager.Singleton.LocalClientId;
-    }
-
+    public struct ServerRpcReceiveParams { public ulong SenderClientId => NetworkManager.Singleton.LocalClientId; }
     public struct ServerRpcParams { public ServerRpcReceiveParams Receive; }
 
     public class NetworkManager : MonoBehaviour
@@ -34,21 +29,22 @@ namespace Unity.Netcode
     public sealed class NetworkObject : MonoBehaviour
     {
         public bool IsSpawned { get; private set; }
-        public ulong OwnerClientId { get; private set; } = NetworkManager.ServerClientId;
+        public ulong OwnerClientId { get; private set; }
 
         public void Spawn()
         {
             IsSpawned = true;
-            foreach (var b in gameObject.components.ToArray()) (b as NetworkBehaviour)?.OnNetworkSpawn();
+            foreach (var b in GetComponents()) b.OnNetworkSpawn();
         }
 
         public void Despawn(bool destroy = true)
         {
-            foreach (var b in gameObject.components.ToArray()) (b as NetworkBehaviour)?.OnNetworkDespawn();
+            foreach (var b in GetComponents()) b.OnNetworkDespawn();
             IsSpawned = false;
             if (destroy) Destroy(gameObject);
         }
 
+        NetworkBehaviour[] GetComponents() => gameObject.components.OfType<NetworkBehaviour>().ToArray();
         public void ChangeOwnership(ulong newOwnerClientId) => OwnerClientId = newOwnerClientId;
         public void RemoveOwnership() => OwnerClientId = NetworkManager.ServerClientId;
     }
@@ -69,7 +65,6 @@ namespace Unity.Netcode
 namespace Unity.Netcode.Components
 {
     public class NetworkTransform : NetworkBehaviour { }
-
     public class NetworkRigidbody : NetworkBehaviour
     {
         public void SetIsKinematic(bool isKinematic) => GetComponent<Rigidbody>().isKinematic = isKinematic;

@@ -1,8 +1,7 @@
-// Stand-in of TextMesh Pro (TMPro): a UI text and a dropdown holding their values.
+// Stand-in of TextMesh Pro: a UI text and a dropdown.
 using UnityEngine;
 
-namespace TMPro
-{
-    public class TextMeshProUGUI : MonoBehaviour { public string text; }
-    public class TMP_Dropdown : MonoBehaviour { public int value; }
-}
+namespace TMPro;
+
+public class TextMeshProUGUI : MonoBehaviour { public string text; }
+public class TMP_Dropdown : MonoBehaviour { public int value; }

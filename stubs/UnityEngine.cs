@@ -1,5 +1,4 @@
-// Stand-in of the Unity engine (UnityEngine): only what src/, the example and the tests call.
-// Host is the engine's own part (frames, scene loading, physics callbacks), not a Unity API.
+// Stand-in of the Unity engine (UnityEngine); Host plays the engine's own part and is no Unity API.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,18 +12,15 @@ public struct Vector3
     public float x, y, z;
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
     public static Vector3 zero => new(0, 0, 0);
-    public static Vector3 up => new(0, 1, 0);
     public static Vector3 forward => new(0, 0, 1);
     public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator *(float d, Vector3 a) => a * d;
     public float magnitude => MathF.Sqrt(Dot(this, this));
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-    public static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
-    // A critically damped spring towards target over Time.deltaTime, never overshooting it.
+    // A critically damped spring over Time.deltaTime.
     public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
     {
         float omega = 2f / MathF.Max(0.0001f, smoothTime), k = omega * Time.deltaTime;
@@ -48,13 +44,11 @@ public struct Quaternion
         a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
     public static Vector3 operator *(Quaternion q, Vector3 v)
     {
-        var u = new Vector3(q.x, q.y, q.z);
-        Vector3 t = Vector3.Cross(u, v) * 2;
-        return v + t * q.w + Vector3.Cross(u, t);
+        var r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
+        return new(r.x, r.y, r.z);
     }
     public static Quaternion Inverse(Quaternion q) => new(-q.x, -q.y, -q.z, q.w);
 
-    // Yaw about up, then pitch: the rotation's forward is the given direction, with no roll.
     public static Quaternion LookRotation(Vector3 forward)
     {
         float yaw = MathF.Atan2(forward.x, forward.z) / 2, pitch = -MathF.Asin(forward.y / forward.magnitude) / 2;
@@ -72,13 +66,12 @@ public enum LogType { Error, Assert, Warning, Log, Exception }
 
 public interface ILogHandler { void LogFormat(LogType logType, Object context, string format, params object[] args); }
 
-class ConsoleLogHandler : ILogHandler
+public class Logger : ILogHandler
 {
-    public void LogFormat(LogType logType, Object context, string format, params object[] args) =>
-        Console.WriteLine((logType == LogType.Log ? "" : logType + ": ") + string.Format(format, args));
+    public ILogHandler logHandler;
+    public Logger() => logHandler = this;
+    public void LogFormat(LogType logType, Object context, string format, params object[] args) => System.Console.WriteLine(format, args);
 }
-
-public class Logger { public ILogHandler logHandler = new ConsoleLogHandler(); }
 
 public static class Debug
 {
@@ -88,7 +81,7 @@ public static class Debug
     internal static void Write(LogType type, object message)
     {
         unityLogger.logHandler.LogFormat(type, null, "{0}", message);
-        Application.Raise(message.ToString(), Environment.StackTrace, type);
+        Application.Raise(message.ToString(), "", type);
     }
 }
 
@@ -100,8 +93,8 @@ public static class Application
     internal static void Reset() => logMessageReceived = null;
 }
 
-[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+public class SerializeField : Attribute { }
+public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 public class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent; }
 
@@ -110,22 +103,18 @@ public class Object
     public virtual string name { get; set; }
     public static implicit operator bool(Object o) => o is not null && (o as GameObject ?? (o as Component)?.gameObject)?.destroyed != true;
 
-    // Copies the object with its components' public and serialized fields; references into the original point into the copy.
+    // Copies the object with its components' public and serialized fields.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         var copy = new GameObject(original.name + "(Clone)") { tag = original.tag };
         copy.transform.SetPositionAndRotation(position, rotation);
-        var map = new Dictionary<object, object> { [original] = copy, [original.transform] = copy.transform };
-        foreach (var c in original.components.Skip(1))
-            map[c] = copy.Attach((Component)Activator.CreateInstance(c.GetType(), true));
-        foreach (var (from, to) in map.Skip(2))
+        foreach (var from in original.components.Skip(1))
+        {
+            var to = copy.Attach((Component)Activator.CreateInstance(from.GetType(), true));
             for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField)))
-                    {
-                        var v = f.GetValue(from);
-                        f.SetValue(to, v != null && map.TryGetValue(v, out var mapped) ? mapped : v);
-                    }
+                foreach (var f in t.GetFields(Host.All | BindingFlags.DeclaredOnly))
+                    if (f.IsPublic || f.IsDefined(typeof(SerializeField))) f.SetValue(to, f.GetValue(from));
+        }
         foreach (var c in copy.components) Host.Wake(c);
         return copy;
     }
@@ -164,13 +153,12 @@ public sealed class GameObject : Object
     public Component AddComponent(Type type)
     {
         foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+            if (!components.Any(r.m_Type0.IsInstanceOfType)) AddComponent(r.m_Type0);
         var c = Attach((Component)Activator.CreateInstance(type, true));
         Host.Wake(c);
         return c;
     }
 
-    public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
     public void SetActive(bool value)
@@ -197,7 +185,7 @@ public class Transform : Component
     Vector3 localPosition;
     Quaternion localRotation = Quaternion.identity;
 
-    // Setting the parent keeps the world position and rotation; moving a parent then moves its children.
+    // A new parent keeps the world pose; moving a parent moves its children.
     public Transform parent
     {
         get => _parent;
@@ -235,14 +223,13 @@ public class Behaviour : Component
 }
 
 public class WaitForSeconds { internal readonly float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
-public class Coroutine { }
 
 public class MonoBehaviour : Behaviour
 {
     internal readonly List<(float due, IEnumerator routine)> routines = new();
     public void Invoke(string methodName, float time) => routines.Add((Time.time + time, Call(methodName)));
     IEnumerator Call(string methodName) { Host.Call(this, methodName); yield break; }
-    public Coroutine StartCoroutine(IEnumerator routine) { Host.Step(this, routine); return new Coroutine(); }
+    public void StartCoroutine(IEnumerator routine) => Host.Step(this, routine);
 }
 
 public class Rigidbody : Component
@@ -276,8 +263,8 @@ public class ParticleSystem : Component
 public static class Host
 {
     internal static readonly List<GameObject> objects = new();
+    internal const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    // Empties the scene and puts every engine and package setting back to its start.
     public static void Reset()
     {
         objects.Clear();
@@ -292,12 +279,10 @@ public static class Host
     // Sets a serialized field by name, as scene loading does.
     public static void Set(object target, string field, object value)
     {
-        var t = target.GetType();
-        while (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) t = t.BaseType;
-        t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        for (var t = target.GetType(); ; t = t.BaseType)
+            if (t.GetField(field, All) is { } f) { f.SetValue(target, value); return; }
     }
 
-    // One frame: time moves on, then Start, due Invoke calls and coroutines, Update, LateUpdate.
     public static void Frame(float deltaTime = 0.02f)
     {
         Time.deltaTime = deltaTime;
@@ -311,7 +296,6 @@ public static class Host
         foreach (var c in scripts.Where(Running)) Call(c, "LateUpdate");
     }
 
-    // The physics engine's part: the object's scripts get OnCollisionEnter with what was hit and where.
     public static void Collide(GameObject obj, Collider other, Vector3 point)
     {
         foreach (var c in obj.components.ToList().Where(Running)) Call(c, "OnCollisionEnter", new Collision(other, point));
@@ -334,20 +318,24 @@ public static class Host
 
     internal static void Step(MonoBehaviour m, IEnumerator routine)
     {
-        try
-        {
-            if (routine.MoveNext())
-                m.routines.Add((Time.time + (routine.Current is WaitForSeconds w ? w.seconds : 0.0001f), routine));
-        }
-        catch (Exception e) { LogException(e); }
+        if (routine.MoveNext()) m.routines.Add((Time.time + (routine.Current is WaitForSeconds w ? w.seconds : 0.0001f), routine));
     }
 
     internal static void Call(Component c, string method, params object[] args)
     {
-        var m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, args.Select(a => a.GetType()).ToArray());
+        var m = c.GetType().GetMethod(method, All, args.Select(a => a.GetType()).ToArray());
         try { m?.Invoke(c, args); }
-        catch (TargetInvocationException e) { LogException(e.InnerException); }
+        catch (TargetInvocationException e) { Debug.Write(LogType.Exception, $"{e.InnerException.GetType().Name}: {e.InnerException.Message}"); }
     }
+}
 
-    static void LogException(Exception e) => Debug.Write(LogType.Exception, $"{e.GetType().Name}: {e.Message}");
+public delegate void UnityAction<T>(T arg);
+
+// UnityEngine.Events' event, kept in this namespace.
+public class UnityEvent<T>
+{
+    readonly List<UnityAction<T>> listeners = new();
+    public void AddListener(UnityAction<T> call) => listeners.Add(call);
+    public void RemoveListener(UnityAction<T> call) => listeners.Remove(call);
+    public void Invoke(T arg) { foreach (var l in listeners.ToList()) l(arg); }
 }

@@ -1,7 +1,4 @@
-// Stand-in of the XR Interaction Toolkit (UnityEngine.XR.Interaction.Toolkit): grab interactable, its events,
-// and the interaction manager's part (a hand grabs, lets go, pulls the trigger), called by the host.
-using UnityEngine.Events;
-
+// Stand-in of the XR Interaction Toolkit; XRInteractionManager plays the hands (grab, let go, trigger).
 namespace UnityEngine.XR.Interaction.Toolkit
 {
     public class SelectEnterEventArgs { }
@@ -10,9 +7,9 @@ namespace UnityEngine.XR.Interaction.Toolkit
 
     public static class XRInteractionManager
     {
-        public static void SelectEnter(Interactables.XRGrabInteractable interactable) => interactable.OnSelectEntered(new SelectEnterEventArgs());
-        public static void SelectExit(Interactables.XRGrabInteractable interactable) => interactable.OnSelectExited(new SelectExitEventArgs());
-        public static void Activate(Interactables.XRGrabInteractable interactable) => interactable.activated.Invoke(new ActivateEventArgs());
+        public static void SelectEnter(Interactables.XRGrabInteractable interactable) => interactable.OnSelectEntered(new());
+        public static void SelectExit(Interactables.XRGrabInteractable interactable) => interactable.OnSelectExited(new());
+        public static void Activate(Interactables.XRGrabInteractable interactable) => interactable.activated.Invoke(new());
     }
 }
 
