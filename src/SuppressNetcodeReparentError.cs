@@ -1,18 +1,26 @@
 using UnityEngine;
 
-public class SuppressNetcodeReparentError : MonoBehaviour
+public class SuppressNetcodeReparentError : MonoBehaviour, ILogHandler
 {
+    ILogHandler defaultHandler;
+
     void OnEnable()
     {
-        // Unsubscribed in OnDisable, so a disabled or destroyed object stops getting log
-        // callbacks.
-        Application.logMessageReceived += HandleLog;
+        // Put back in OnDisable, so a disabled or destroyed object stops filtering the log.
+        defaultHandler = Debug.unityLogger.logHandler;
+        Debug.unityLogger.logHandler = this;
     }
 
     void OnDisable()
     {
-        Application.logMessageReceived -= HandleLog;
+        Debug.unityLogger.logHandler = defaultHandler;
     }
+
+    public void LogFormat(LogType type, Object context, string format, params object[] args) =>
+        HandleLog(string.Format(format, args), null, type);
+
+    public void LogException(System.Exception exception, Object context) =>
+        HandleLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception);
 
     void HandleLog(string condition, string stackTrace, LogType type)
     {
@@ -26,6 +34,6 @@ public class SuppressNetcodeReparentError : MonoBehaviour
         }
 
         // let everything else through
-        Debug.unityLogger.logHandler.LogFormat(type, null, "{0}", condition);
+        defaultHandler.LogFormat(type, null, "{0}", condition);
     }
 }

@@ -64,33 +64,25 @@ public static class Time
 
 public enum LogType { Error, Assert, Warning, Log, Exception }
 
-public interface ILogHandler { void LogFormat(LogType logType, Object context, string format, params object[] args); }
+public interface ILogHandler
+{
+    void LogFormat(LogType logType, Object context, string format, params object[] args);
+    void LogException(Exception exception, Object context);
+}
 
 public class Logger : ILogHandler
 {
     public ILogHandler logHandler;
     public Logger() => logHandler = this;
-    public void LogFormat(LogType logType, Object context, string format, params object[] args) => System.Console.WriteLine(format, args);
+    public void LogFormat(LogType logType, Object context, string format, params object[] args) => Console.WriteLine(format, args);
+    public void LogException(Exception exception, Object context) => Console.WriteLine(exception);
 }
 
 public static class Debug
 {
     public static Logger unityLogger { get; internal set; } = new();
-    public static void Log(object message) => Write(LogType.Log, message);
-    public static void LogError(object message) => Write(LogType.Error, message);
-    internal static void Write(LogType type, object message)
-    {
-        unityLogger.logHandler.LogFormat(type, null, "{0}", message);
-        Application.Raise(message.ToString(), "", type);
-    }
-}
-
-public static class Application
-{
-    public delegate void LogCallback(string condition, string stackTrace, LogType type);
-    public static event LogCallback logMessageReceived;
-    internal static void Raise(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
-    internal static void Reset() => logMessageReceived = null;
+    public static void Log(object message) => unityLogger.logHandler.LogFormat(LogType.Log, null, "{0}", message);
+    public static void LogError(object message) => unityLogger.logHandler.LogFormat(LogType.Error, null, "{0}", message);
 }
 
 public class SerializeField : Attribute { }
@@ -270,7 +262,6 @@ public static class Host
         objects.Clear();
         Time.time = Time.deltaTime = 0;
         Debug.unityLogger = new Logger();
-        Application.Reset();
         Unity.Netcode.NetworkManager.Singleton = new Unity.Netcode.NetworkManager();
         XR.Management.XRGeneralSettings.Instance = null;
         Unity.Multiplayer.MultiplayerRolesManager.ActiveMultiplayerRoleMask = Unity.Multiplayer.MultiplayerRoleFlags.ClientAndServer;
@@ -325,7 +316,7 @@ public static class Host
     {
         var m = c.GetType().GetMethod(method, All, args.Select(a => a.GetType()).ToArray());
         try { m?.Invoke(c, args); }
-        catch (TargetInvocationException e) { Debug.Write(LogType.Exception, $"{e.InnerException.GetType().Name}: {e.InnerException.Message}"); }
+        catch (TargetInvocationException e) { Debug.unityLogger.logHandler.LogException(e.InnerException, c); }
     }
 }
 

@@ -32,4 +32,5 @@ public abstract class Scene : ILogHandler
 
     protected void RecordLogs() => Debug.unityLogger.logHandler = this;
     public void LogFormat(LogType type, UnityEngine.Object context, string format, params object[] args) => logs.Add(type + " " + args[0]);
+    public void LogException(Exception e, UnityEngine.Object context) => logs.Add($"Exception {e.GetType().Name}: {e.Message}");
 }

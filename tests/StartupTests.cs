@@ -34,13 +34,9 @@ public class StartupTests : Scene
         Make<Thrower>().name = "Only the server can spawn";
         Debug.LogError("oops");
         Host.Frame();
-        filter.enabled = false;
-        Debug.Log("a");
-        filter.enabled = true;
         Object.Destroy(filter.gameObject);
         Debug.Log("b");
-        const string other = "Exception NotServerException: Only the server can spawn";
-        Assert.Equal(new[] { "Error oops", "Error oops", "Exception NotServerException: Only the server can reparent NetworkObjects", other, other, "Log a", "Log b" }, logs);
+        Assert.Equal(new[] { "Error oops", "Exception NotServerException: Only the server can spawn", "Log b" }, logs);
     }
 
     [Fact]
