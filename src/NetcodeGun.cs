@@ -79,8 +79,9 @@ public class NetcodeGun : NetworkBehaviour
     }
 
     [ServerRpc(RequireOwnership = false)]
-    void ReleaseServerRpc()
+    void ReleaseServerRpc(ServerRpcParams rpc = default)
     {
+        if (NetworkObject.OwnerClientId != rpc.Receive.SenderClientId) return;
         if (NetworkObject.OwnerClientId != NetworkManager.ServerClientId)
             NetworkObject.RemoveOwnership();
 

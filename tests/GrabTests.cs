@@ -69,6 +69,7 @@ public class GrabTests : Scene
         Host.Frame(1);
         Host.Set(gun, "bulletPrefab", null);
         As(1, Pull, gun);
+        Assert.Equal((1UL, true), As(2, Release, gun));
         Assert.Equal((0UL, false), As(1, Release, gun));
     }
 }
