@@ -6,7 +6,7 @@ public class SuppressNetcodeReparentError : MonoBehaviour, ILogHandler
 
     void OnEnable()
     {
-        // Put back in OnDisable, so a disabled or destroyed object stops filtering the log.
+        // Put back in OnDisable, so a disabled or destroyed object stops filtering.
         defaultHandler = Debug.unityLogger.logHandler;
         Debug.unityLogger.logHandler = this;
     }

@@ -62,7 +62,7 @@ public static class Time
     public static float deltaTime { get; internal set; }
 }
 
-public enum LogType { Error, Assert, Warning, Log, Exception }
+public enum LogType { Error, Log, Exception }
 
 public interface ILogHandler
 {
