@@ -6,6 +6,8 @@ public class TargetHealth : NetworkBehaviour
     public int maxHp = 100;
     NetworkVariable<int> hp = new(100);
 
+    void Awake() => hp.Value = maxHp;
+
     public void ApplyDamageServerRpc(int dmg)
     {
         if (!IsServer) return;
