@@ -20,7 +20,7 @@ public class SuppressNetcodeReparentError : MonoBehaviour, ILogHandler
         HandleLog(string.Format(format, args), null, type);
 
     public void LogException(System.Exception exception, Object context) =>
-        HandleLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception);
+        HandleLog(exception.GetType().Name + ": " + exception.Message, null, LogType.Exception);
 
     void HandleLog(string condition, string stackTrace, LogType type)
     {

@@ -322,7 +322,7 @@ public static class Host
 
 public delegate void UnityAction<T>(T arg);
 
-// UnityEngine.Events' event, kept in this namespace.
+// UnityEngine.Events' event, kept here.
 public class UnityEvent<T>
 {
     readonly List<UnityAction<T>> listeners = new();

@@ -35,8 +35,8 @@ public class StartupTests : Scene
         Debug.LogError("oops");
         Host.Frame();
         Object.Destroy(filter.gameObject);
-        Debug.Log("b");
-        Assert.Equal(new[] { "Error oops", "Exception NotServerException: Only the server can spawn", "Log b" }, logs);
+        Assert.Same(this, Debug.unityLogger.logHandler);
+        Assert.Equal(new[] { "Error oops", "Exception NotServerException: Only the server can spawn" }, logs);
     }
 
     [Fact]
